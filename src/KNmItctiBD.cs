@@ -1,0 +1,367 @@
+using System;
+using System.ServiceModel;
+using System.Runtime.InteropServices;
+using Midas;
+
+namespace KNmItctiBD
+{
+    /// <summary>
+    /// These GUIDs and the ProgId form the COM identity that the desktop module binds to. Changing
+    /// them breaks existing registrations.
+    /// </summary>
+    [Guid("05D89554-434C-4DE4-914A-B811D972A53F")]
+    [ComVisible(true)]
+    public interface IKNmItcti
+    {
+        void Set_Appserver(string valueA, string valueB);
+        int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
+        int Generic(Object pDataIN, out Object pDataOUT);
+        System.DateTime BuscarFechaServidor();
+        void ActualizarSalidas(string pStCodProg);
+        void BuscarPathProgramaArreglo(Object pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out Object pDataOUT);
+        int GenerarRMT(Object pDataIN);
+        void AsignaEmpresa(Object pDataIN);
+        int EjecutarSQL(Object pDataIN, out Object pDataOUT, out string pStError);
+        int Procesar(Object pDataIn, out Object pDataOut, out string pStError);
+        int Progreso(Object pDataIn, out Object pDataOut, out string pStError);
+    }
+
+    /// <summary>
+    /// AutoDual exposes a class interface whose member layout follows declaration order, so
+    /// reordering or inserting public members changes the dispids seen by early-bound COM clients.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.AutoDual)]
+    [Guid("CC3F2567-799E-4416-ADC1-5499A33559A8"), ProgId("KNmItctiBD.KNmItcti")]
+    public class KNmItcti : Midas.IAppServer, IKNmItcti, IDisposable
+    {
+        private ServiceReference.IKNmItctiWCF com;
+        private Object g_data_in;
+        private Object g_data_out;
+        private string g_Txterror;
+        private string g_valueA;
+        private string g_valueB;
+        /// <summary>
+        /// This user-facing inactivity text is appended after the exception type name in several
+        /// handlers.
+        /// </summary>
+        string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+
+        public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
+        {
+            try
+            {
+                object tmp = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                // A null reply is mapped to DBNull so the COM caller receives an empty Variant
+                // instead of a null reference.
+                return (tmp == null) ? DBNull.Value : tmp;
+            }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex)
+            {
+                // The retry sits inside a catch block, so a second failure is not caught by the
+                // sibling handlers and escapes as the raw WCF exception rather than a
+                // COMException.
+                InicializaServer();
+                object tmp = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                return (tmp == null) ? DBNull.Value : tmp;
+            }
+            catch (TimeoutException ex)
+            {
+                InicializaServer();
+                object tmp = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                return (tmp == null) ? DBNull.Value : tmp;
+            }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+        public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
+        {
+            if (CommandText == null) CommandText = "";
+            // DBNull cannot be sent through the contract, so it is replaced by an empty string
+            // before wrapping. A scalar or empty-string Params becomes a one-element array, e.g. 5
+            // becomes { 5 }, because the service only accepts object[].
+            if (Params is DBNull) Params = "";
+            object[] arr;
+            if (Params is object[] && !(Params is DBNull)) arr = (object[])Params;
+            else { arr = new object[1]; arr[0] = Params; }
+            try
+            {
+                object returnValue = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arr, ref OwnerData);
+                // Params is cleared after every call, so the values the service writes back
+                // through ref arr are never returned to the caller.
+                Params = "";
+                return returnValue;
+            }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex)
+            {
+                InicializaServer();
+                object returnValue = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arr, ref OwnerData);
+                Params = "";
+                return returnValue;
+            }
+            catch (TimeoutException ex)
+            {
+                InicializaServer();
+                object returnValue = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arr, ref OwnerData);
+                Params = "";
+                return returnValue;
+            }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+        public object AS_DataRequest(string ProviderName, object Data)
+        {
+            object[] arr;
+            // Any non-DBNull Data must already be an object[]; any other type throws
+            // InvalidCastException, which is reported as a COMException.
+            if (!(Data is DBNull)) arr = (object[])Data;
+            else { arr = new object[1]; arr[0] = ""; }
+            try { return com.AS_DataRequest(ProviderName, arr); }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex)
+            {
+                InicializaServer();
+                return com.AS_DataRequest(ProviderName, arr);
+            }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + Message); }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+        public object AS_GetProviderNames()
+        {
+            try { return com.AS_GetProviderNames(); }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex)
+            {
+                InicializaServer();
+                return com.AS_GetProviderNames();
+            }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + Message); }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+        public object AS_GetParams(string ProviderName, ref object OwnerData)
+        {
+            try { return com.AS_GetParams(ProviderName, ref OwnerData); }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex)
+            {
+                InicializaServer();
+                return com.AS_GetParams(ProviderName, ref OwnerData);
+            }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + Message); }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+        public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
+        {
+            try { return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData); }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex)
+            {
+                InicializaServer();
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+            }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + Message); }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+        public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
+        {
+            // This call never reconnects; every failure, including a lost session, goes straight
+            // back to the caller as a COMException.
+            try { com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData); }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex) { throw new COMException(ex.Message); }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + Message); }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+        public int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError)
+        {
+            try
+            {
+                // The raw payload is kept before the cast so InicializaServer can replay this
+                // exact login after a reconnect. It is stored even if the cast or call then fails.
+                g_data_in = p_data_in;
+                object[] arr_values = (object[])p_data_in;
+                object[] arr_out;
+                int result = com.ProgramLogin(arr_values, out arr_out, out p_txtError);
+                p_data_out = arr_out;
+                return result;
+            }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex) { p_data_out = 0; p_txtError = ex.Message; return 0; }
+            catch (TimeoutException ex) { p_data_out = 0; p_txtError = ex.Message; return 0; }
+            catch (Exception ex) { throw new COMException(ex.Message); }
+        }
+
+        public int Generic(Object pDataIN, out Object pDataOUT)
+        {
+            // A DBNull request is sent as { "" }, since the contract requires an array.
+            object[] arr_values = pDataIN is DBNull ? new object[1] { "" } : (object[])pDataIN;
+            try
+            {
+                object[] arr_out;
+                int result = com.Generic(arr_values, out arr_out);
+                pDataOUT = arr_out;
+                return result;
+            }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex) { throw new COMException(ex.GetType().FullName + Message); }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + Message); }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+        public System.DateTime BuscarFechaServidor()
+        {
+            try { return com.BuscarFechaServidor(); }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public void ActualizarSalidas(string pStCodProg)
+        {
+            try { com.ActualizarSalidas(pStCodProg); }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public void BuscarPathProgramaArreglo(Object pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out Object pDataOUT)
+        {
+            try
+            {
+                object[] arr_values = (object[])pArrPrograma;
+                object[] arr_out;
+                com.BuscarPathProgramaArreglo(arr_values, pStParams, pStTipUsua, pStCodUsua, out arr_out);
+                pDataOUT = arr_out;
+            }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public int GenerarRMT(Object pDataIN)
+        {
+            try
+            {
+                object[] arr_values = (object[])pDataIN;
+                return com.GenerarRMT(arr_values);
+            }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public void AsignaEmpresa(Object pDataIN)
+        {
+            try
+            {
+                object[] arr_values = (object[])pDataIN;
+                com.AsignaEmpresa(arr_values);
+            }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public int EjecutarSQL(Object pDataIN, out Object pDataOUT, out string pStError)
+        {
+            // EjecutarSQL and Progreso retry once after reconnecting. Because the statement or
+            // request is replayed in full, a call that reached the server before the connection
+            // dropped can run twice.
+            try { var x = (object[])pDataIN; object[] y; int r = com.EjecutarSQL(x, out y, out pStError); pDataOUT = y; return r; }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex)
+            {
+                InicializaServer();
+                var x = (object[])pDataIN; object[] y; int r = com.EjecutarSQL(x, out y, out pStError); pDataOUT = y; return r;
+            }
+            catch (TimeoutException ex)
+            {
+                InicializaServer();
+                var x = (object[])pDataIN; object[] y; int r = com.EjecutarSQL(x, out y, out pStError); pDataOUT = y; return r;
+            }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public int Procesar(Object pDataIn, out Object pDataOut, out string pStError)
+        {
+            try
+            {
+                var x = (object[])pDataIn;
+                object[] y;
+                int r = com.Procesar(x, out y, out pStError);
+                pDataOut = y;
+                return r;
+            }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex) { pDataOut = 0; pStError = ex.Message; return 0; }
+            catch (TimeoutException ex) { pDataOut = 0; pStError = ex.Message; return 0; }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public int Progreso(Object pDataIn, out Object pDataOut, out string pStError)
+        {
+            try { var x = (object[])pDataIn; object[] y; int r = com.Progreso(x, out y, out pStError); pDataOut = y; return r; }
+            catch (FaultException ex) { throw new COMException(ex.Message); }
+            catch (CommunicationException ex)
+            {
+                InicializaServer();
+                var x = (object[])pDataIn; object[] y; int r = com.Progreso(x, out y, out pStError); pDataOut = y; return r;
+            }
+            catch (TimeoutException ex)
+            {
+                InicializaServer();
+                var x = (object[])pDataIn; object[] y; int r = com.Progreso(x, out y, out pStError); pDataOut = y; return r;
+            }
+            catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        private void InicializaServer()
+        {
+            // The channel must be rebuilt before the login is replayed, since a session-required
+            // contract loses its server session once the old channel faults. It reuses the last
+            // address pair and login payload, so Set_Appserver and ProgramLogin must both have run
+            // once before any retry path can succeed.
+            Set_Appserver(g_valueA, g_valueB);
+            // Any result other than 1 from the replayed login counts as success; a 1 surfaces the
+            // server's error text to the COM caller. Because ProgramLogin swallows communication
+            // and timeout errors and returns 0, a relogin that cannot reach the server is treated
+            // as success here, and the retried call then fails outside any handler.
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1) throw new COMException(g_Txterror);
+        }
+
+        public void Set_Appserver(string valueA, string valueB)
+        {
+            g_valueA = valueA; g_valueB = valueB;
+            // The address pair is stored before the channel is created, so a later reconnect uses
+            // the same endpoint even if channel creation fails here.
+            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmItctiWCF>(valueA, valueB).Channel;
+        }
+
+        void OnChannelFaulted(object sender, EventArgs e)
+        {
+        }
+
+        public void Dispose()
+        {
+            if (com != null)
+            {
+                // A faulted channel must be aborted, because Close on a faulted channel throws.
+                // Any other state is closed gracefully.
+                if (((IClientChannel)com).State == CommunicationState.Faulted) ((IClientChannel)com).Abort();
+                else ((IClientChannel)com).Close();
+            }
+        }
+    }
+}
