@@ -113,12 +113,15 @@ namespace KNmItctiBD
 
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] arr;
-            // Any non-DBNull Data must already be an object[]; any other type throws
-            // InvalidCastException, which is reported as a COMException.
-            if (!(Data is DBNull)) arr = (object[])Data;
-            else { arr = new object[1]; arr[0] = ""; }
-            try { return com.AS_DataRequest(ProviderName, arr); }
+            object[] arr = null;
+            try
+            {
+                // Any non-DBNull Data must already be an object[]; any other type throws
+                // InvalidCastException, which is reported as a COMException.
+                if (!(Data is DBNull)) arr = (object[])Data;
+                else { arr = new object[1]; arr[0] = ""; }
+                return com.AS_DataRequest(ProviderName, arr);
+            }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex)
             {
