@@ -51,8 +51,9 @@ namespace KNmItctiWCF
         {
             pDataOUT = null;
             pStError = "";
-            if (First(pDataIN) == "") { pStError = "Se requiere un usuario"; return 1; }
-            user = First(pDataIN);
+            string name = First(pDataIN);
+            if (name == "") { pStError = "Se requiere un usuario"; return 1; }
+            user = name;
             pDataOUT = new object[] { user };
             return 0;
         }
@@ -88,8 +89,9 @@ namespace KNmItctiWCF
             RequireSession();
             pDataOUT = null;
             pStError = "";
-            if (First(pDataIN) == "") { pStError = "Se requiere una sentencia SQL"; return 1; }
-            pDataOUT = new object[] { First(pDataIN), company };
+            string statement = First(pDataIN);
+            if (statement == "") { pStError = "Se requiere una sentencia SQL"; return 1; }
+            pDataOUT = new object[] { statement, company };
             return 0;
         }
 
@@ -112,10 +114,10 @@ namespace KNmItctiWCF
             RequireSession();
             pDataOut = null;
             pStError = "";
-            int number;
+            string requested = First(pDataIn);
             lock (sync)
             {
-                if (!int.TryParse(First(pDataIn), out number) || !processes.ContainsKey(number)) { pStError = "Proceso desconocido: " + First(pDataIn); return 1; }
+                if (!int.TryParse(requested, out int number) || !processes.ContainsKey(number)) { pStError = "Proceso desconocido: " + requested; return 1; }
                 processes[number] = Math.Min(100, processes[number] + 25);
                 pDataOut = new object[] { number, processes[number] };
             }
