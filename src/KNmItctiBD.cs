@@ -61,16 +61,17 @@ namespace KNmItctiBD
             {
                 // The retry sits inside a catch block, so a second failure is not caught by the
                 // sibling handlers and escapes as the raw WCF exception rather than a
-                // COMException.
+                // COMException. Only a channel that had already faulted proves the delta unsent;
+                // after any other failure it may have been applied, so it is not sent again.
                 InicializaServer();
+                if (!(ex is CommunicationObjectFaultedException)) throw new COMException(ex.GetType().FullName + Message);
                 object tmp = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return (tmp == null) ? DBNull.Value : tmp;
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                object tmp = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (tmp == null) ? DBNull.Value : tmp;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
         }
@@ -279,20 +280,21 @@ namespace KNmItctiBD
 
         public int EjecutarSQL(Object pDataIN, out Object pDataOUT, out string pStError)
         {
-            // EjecutarSQL and Progreso retry once after reconnecting. Because the statement or
-            // request is replayed in full, a call that reached the server before the connection
-            // dropped can run twice.
+            // EjecutarSQL reconnects after a lost connection, but replays the statement only when
+            // the channel had already faulted, so that it never reached the server; after any other
+            // failure it may have run there, and the failure goes back to the caller.
             try { var x = (object[])pDataIN; object[] y; int r = com.EjecutarSQL(x, out y, out pStError); pDataOUT = y; return r; }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex)
             {
                 InicializaServer();
+                if (!(ex is CommunicationObjectFaultedException)) throw new COMException(ex.GetType().FullName + "  " + Message);
                 var x = (object[])pDataIN; object[] y; int r = com.EjecutarSQL(x, out y, out pStError); pDataOUT = y; return r;
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                var x = (object[])pDataIN; object[] y; int r = com.EjecutarSQL(x, out y, out pStError); pDataOUT = y; return r;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
         }
