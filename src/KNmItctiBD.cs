@@ -197,8 +197,8 @@ namespace KNmItctiBD
                 return result;
             }
             catch (FaultException ex) { throw new COMException(ex.Message); }
-            catch (CommunicationException ex) { p_data_out = 0; p_txtError = ex.Message; return 0; }
-            catch (TimeoutException ex) { p_data_out = 0; p_txtError = ex.Message; return 0; }
+            catch (CommunicationException ex) { p_data_out = 0; p_txtError = ex.Message; return 1; }
+            catch (TimeoutException ex) { p_data_out = 0; p_txtError = ex.Message; return 1; }
             catch (Exception ex) { throw new COMException(ex.Message); }
         }
 
@@ -340,9 +340,8 @@ namespace KNmItctiBD
             // once before any retry path can succeed.
             Set_Appserver(g_valueA, g_valueB);
             // Any result other than 1 from the replayed login counts as success; a 1 surfaces the
-            // server's error text to the COM caller. Because ProgramLogin swallows communication
-            // and timeout errors and returns 0, a relogin that cannot reach the server is treated
-            // as success here, and the retried call then fails outside any handler.
+            // server's error text, or that of a relogin that cannot reach the server, to the COM
+            // caller.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1) throw new COMException(g_Txterror);
         }
 
