@@ -350,7 +350,9 @@ namespace KNmItctiBD
             g_valueA = valueA; g_valueB = valueB;
             // The address pair is stored before the channel is created, so a later reconnect uses
             // the same endpoint even if channel creation fails here.
+            var previous = com;
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmItctiWCF>(valueA, valueB).Channel;
+            if (previous != null) ((IClientChannel)previous).Abort();
         }
 
         void OnChannelFaulted(object sender, EventArgs e)
