@@ -21,6 +21,7 @@ namespace KNmItctiBD.Tests
                 server.Restart();
                 Assert.Throws<COMException>(() => knm.EjecutarSQL(new object[] { "insert" }, out _, out _));
                 Assert.Equal(0, knm.EjecutarSQL(new object[] { "select 1" }, out object dataOut, out string error));
+                Assert.Equal("select 1", ((object[])dataOut)[0]);
                 server.Restart();
                 Assert.Throws<COMException>(() => knm.AS_ApplyUpdates("pedidos", "fila 1", 0, out _, ref owner));
                 Assert.Null(knm.AS_GetRecords("pedidos", -1, out int recsOut, 0, "", ref parameters, ref owner));
