@@ -13,7 +13,7 @@ namespace KNmItctiBD
     [ComVisible(true)]
     public interface IKNmItcti
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string server, string service);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
         System.DateTime BuscarFechaServidor();
@@ -39,8 +39,8 @@ namespace KNmItctiBD
         private Object g_data_in;
         private Object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_server;
+        private string g_service;
         /// <summary>
         /// This user-facing inactivity text is appended after the exception type name in several
         /// handlers.
@@ -338,20 +338,20 @@ namespace KNmItctiBD
             // contract loses its server session once the old channel faults. It reuses the last
             // address pair and login payload, so Set_Appserver and ProgramLogin must both have run
             // once before any retry path can succeed.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_service);
             // Any result other than 1 from the replayed login counts as success; a 1 surfaces the
             // server's error text, or that of a relogin that cannot reach the server, to the COM
             // caller.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1) throw new COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string server, string service)
         {
-            g_valueA = valueA; g_valueB = valueB;
+            g_server = server; g_service = service;
             // The address pair is stored before the channel is created, so a later reconnect uses
             // the same endpoint even if channel creation fails here.
             var previous = com;
-            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmItctiWCF>(valueA, valueB).Channel;
+            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmItctiWCF>(server, service).Channel;
             if (previous != null) ((IClientChannel)previous).Abort();
         }
 
