@@ -283,13 +283,13 @@ namespace KNmItctiBD
             // EjecutarSQL reconnects after a lost connection, but replays the statement only when
             // the channel had already faulted, so that it never reached the server; after any other
             // failure it may have run there, and the failure goes back to the caller.
-            try { var x = (object[])pDataIN; object[] y; int r = com.EjecutarSQL(x, out y, out pStError); pDataOUT = y; return r; }
+            try { object[] arr_values = (object[])pDataIN; object[] arr_out; int result = com.EjecutarSQL(arr_values, out arr_out, out pStError); pDataOUT = arr_out; return result; }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex)
             {
                 InicializaServer();
                 if (!(ex is CommunicationObjectFaultedException)) throw new COMException(ex.GetType().FullName + "  " + Message);
-                var x = (object[])pDataIN; object[] y; int r = com.EjecutarSQL(x, out y, out pStError); pDataOUT = y; return r;
+                object[] arr_values = (object[])pDataIN; object[] arr_out; int result = com.EjecutarSQL(arr_values, out arr_out, out pStError); pDataOUT = arr_out; return result;
             }
             catch (TimeoutException ex)
             {
@@ -303,11 +303,11 @@ namespace KNmItctiBD
         {
             try
             {
-                var x = (object[])pDataIn;
-                object[] y;
-                int r = com.Procesar(x, out y, out pStError);
-                pDataOut = y;
-                return r;
+                object[] arr_values = (object[])pDataIn;
+                object[] arr_out;
+                int result = com.Procesar(arr_values, out arr_out, out pStError);
+                pDataOut = arr_out;
+                return result;
             }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex) { pDataOut = 0; pStError = ex.Message; return 0; }
@@ -317,17 +317,17 @@ namespace KNmItctiBD
 
         public int Progreso(Object pDataIn, out Object pDataOut, out string pStError)
         {
-            try { var x = (object[])pDataIn; object[] y; int r = com.Progreso(x, out y, out pStError); pDataOut = y; return r; }
+            try { object[] arr_values = (object[])pDataIn; object[] arr_out; int result = com.Progreso(arr_values, out arr_out, out pStError); pDataOut = arr_out; return result; }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex)
             {
                 InicializaServer();
-                var x = (object[])pDataIn; object[] y; int r = com.Progreso(x, out y, out pStError); pDataOut = y; return r;
+                object[] arr_values = (object[])pDataIn; object[] arr_out; int result = com.Progreso(arr_values, out arr_out, out pStError); pDataOut = arr_out; return result;
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                var x = (object[])pDataIn; object[] y; int r = com.Progreso(x, out y, out pStError); pDataOut = y; return r;
+                object[] arr_values = (object[])pDataIn; object[] arr_out; int result = com.Progreso(arr_values, out arr_out, out pStError); pDataOut = arr_out; return result;
             }
             catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
         }
