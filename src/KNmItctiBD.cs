@@ -84,7 +84,7 @@ namespace KNmItctiBD
             // becomes { 5 }, because the service only accepts object[].
             if (Params is DBNull) Params = "";
             object[] arr;
-            if (Params is object[] && !(Params is DBNull)) arr = (object[])Params;
+            if (Params is object[]) arr = (object[])Params;
             else { arr = new object[1]; arr[0] = Params; }
             try
             {
